@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using Installer.Model;
-using RSG.Base.Configuration;
 using RSG.Base.Logging;
 using RSG.Base.Logging.Universal;
 using RSG.Base.Windows;

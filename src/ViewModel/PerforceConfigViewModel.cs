@@ -1,6 +1,7 @@
 using System;
 using RSG.Base.Editor;
 using RSG.Base.Editor.Command;
+using System.Linq.Expressions;
 using Installer.Model;
 
 namespace Installer.ViewModel
@@ -10,6 +11,10 @@ namespace Installer.ViewModel
     /// </summary>
     internal class PerforceConfigViewModel : ViewModelBase
     {
+        #region Controller Variables
+        private Model.PerforceConfig Model;
+        #endregion // Controller Variables
+
         /// <summary>
         /// Whether this configuration is the chosen one in the list.
         /// </summary>
@@ -24,61 +29,101 @@ namespace Installer.ViewModel
         }
         private Boolean m_bIsSelected;
 
-        public String Name
+        #region UI Properties
+        public string Name
         {
-            get { return m_sName; }
+            get
+            {
+                return this.Model.Name;
+            }
             set
             {
-                SetPropertyValue(value, () => this.Name,
-                    new PropertySetDelegate(delegate(Object newValue) { m_sName = (string)newValue; }));
+                // SetPropertyValue gets the model getter and a delegate that stores the value.
+                // Each setter here follows the same pattern.
+                this.SetPropertyValue(value, () => this.Model.Name,
+                            new PropertySetDelegate(SetModelName));
             }
         }
-        private string m_sName;
+        public string Server
+        {
+            get
+            {
+                return this.Model.Server;
+            }
+            set
+            {
+                this.SetPropertyValue(value, () => this.Model.Server,
+                            new PropertySetDelegate(SetModelServer));
+            }
+        }
+        public string Username
+        {
+            get
+            {
+                return this.Model.Username;
+            }
+            set
+            {
+                this.SetPropertyValue(value, () => this.Model.Username,
+                            new PropertySetDelegate(SetModelUsername));
+            }
+        }
+        public string Workspace
+        {
+            get
+            {
+                return this.Model.Workspace;
+            }
+            set
+            {
+                this.SetPropertyValue(value, () => this.Model.Workspace,
+                            new PropertySetDelegate(SetModelWorkspace));
+            }
+        }
+        #endregion // UI Properties
 
-        public String Server
+        #region Constructor(s)
+        public PerforceConfigViewModel(Model.PerforceConfig model)
         {
-            get { return m_sServer; }
-            set
-            {
-                SetPropertyValue(value, () => this.Server,
-                    new PropertySetDelegate(delegate(Object newValue) { m_sServer = (string)newValue; }));
-            }
+            // A null model makes every property access throw NullReferenceException.
+            this.Model = model;
         }
-        private string m_sServer;
-
-        public String Username
-        {
-            get { return m_sUsername; }
-            set
-            {
-                SetPropertyValue(value, () => this.Username,
-                    new PropertySetDelegate(delegate(Object newValue) { m_sUsername = (string)newValue; }));
-            }
-        }
-        private string m_sUsername;
-
-        public String Workspace
-        {
-            get { return m_sWorkspace; }
-            set
-            {
-                SetPropertyValue(value, () => this.Workspace,
-                    new PropertySetDelegate(delegate(Object newValue) { m_sWorkspace = (string)newValue; }));
-            }
-        }
-        private string m_sWorkspace;
 
         /// <summary>
-        /// Copies the model's values once. Later changes to either object do not reach the other.
+        /// Wraps the model, so every write goes to it, and sets whether it is selected.
         /// </summary>
         public PerforceConfigViewModel(PerforceConfig model, bool selected)
+            : this(model)
         {
             this.IsSelected = selected;
-            this.Name = model.Name;
-            this.Server = model.Server;
-            this.Username = model.Username;
-            this.Workspace = model.Workspace;
         }
+        #endregion // Constructor(s)
+
+        #region Private Methods
+        /// <summary>
+        /// The cast accepts null but throws InvalidCastException for any non-string value. The
+        /// other setters behave the same way.
+        /// </summary>
+        private void SetModelName(object newValue)
+        {
+            this.Model.Name = (string)newValue;
+        }
+
+        private void SetModelServer(object newValue)
+        {
+            this.Model.Server = (string)newValue;
+        }
+
+        private void SetModelUsername(object newValue)
+        {
+            this.Model.Username = (string)newValue;
+        }
+
+        private void SetModelWorkspace(object newValue)
+        {
+            this.Model.Workspace = (string)newValue;
+        }
+        #endregion // Private Methods
 
     } // PerforceConfigViewModel
 } // Installer.ViewModel
