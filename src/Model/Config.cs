@@ -106,7 +106,6 @@ namespace Installer.Model
             if (File.Exists(localFile))
                 local = new ConfigCoreView(localFile);
             this.LocalConfigRead = (null != local);
-            this.Environment = new Dictionary<String, String>();
 
             String value;
             bool flag;
@@ -343,7 +342,7 @@ namespace Installer.Model
 
             XElement local = new XElement("local",
                 new XElement("user",
-                    new XAttribute("name", this.UserConfig.UserName ?? String.Empty),
+                    new XAttribute("name", this.UserConfig.UserName),
                     new XAttribute("email", this.UserConfig.Email ?? String.Empty),
                     new XAttribute("type", this.UserConfig.UserType),
                     new XAttribute("superuser", this.UserConfig.IsSuperUser)),
