@@ -158,6 +158,7 @@ namespace Installer.Model
                 maxProcess.Start();
                 // Waits for each install, so versions are set up one at a time.
                 maxProcess.WaitForExit();
+                maxProcess.Dispose();
             }
             else
             {

@@ -85,14 +85,14 @@ namespace Installer.Model
         }
 
         /// <summary>
-        /// Splits on backslashes and rejoins without empty pieces, e.g. "a\\b\" becomes "a\b". A
-        /// leading "\\" share prefix is lost the same way.
+        /// Collapses runs of backslashes and drops trailing ones, e.g. "a\\b\" becomes "a\b". A
+        /// "\\" share prefix at the start of the path, after "= ", is kept.
         /// </summary>
         private string RePathDirectory(string strDirectory)
         {
-            string[] strBits = strDirectory.Split(new string[] { @"\" }, System.StringSplitOptions.RemoveEmptyEntries);
+            string strCollapsed = Regex.Replace(strDirectory, @"(?<!=\s*)\\{2,}", @"\");
 
-            return String.Join(@"\", strBits);
+            return strCollapsed.TrimEnd('\\');
         }
 
         /// <summary>

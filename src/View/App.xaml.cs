@@ -30,8 +30,8 @@ namespace Installer.View
         {
             try
             {
-                // If building the config or the log throws, "Config" is never stored, and code
-                // that reads it later gets null.
+                // If building the config or the log throws, "Config" is never stored, and
+                // OnStartup shuts the application down.
                 Model.Config config = new Model.Config();
 
                 // Setup log file
@@ -67,6 +67,13 @@ namespace Installer.View
             // Check the configuration to see what we should do.
             // If we have arguments, and a previous Toolkit installation then we do not show UI.
             Model.Config config = (Model.Config)Application.Current.Properties["Config"];
+            if (null == config)
+            {
+                // The constructor failed and showed why: open no page, and exit with -1.
+                this.StartupUri = null;
+                Application.Current.Shutdown(-1);
+                return;
+            }
             // The branch must be chosen before any unattended install so that install uses it.
             SetBranchConfig(parser, ref config);
 

@@ -16,8 +16,7 @@ namespace Installer.View
         {
             InitializeComponent();
 
-            // Needs App to have stored a Config under "Config"; if App's constructor failed,
-            // config is null here.
+            // App has stored the Config under "Config"; without one, App opens no page.
             Config config = (Config)Application.Current.Properties["Config"];
             DataContext = config.UserConfig;
             textUsername.SetBinding(TextBox.TextProperty, new Binding("UserName"));

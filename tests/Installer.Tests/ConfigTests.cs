@@ -172,8 +172,8 @@ namespace Installer.Tests
         }
 
         [Theory]
-        [InlineData("Count = 3\r\nPlugInPath0 = C:\\\\a\r\nPlugInPath1 = {0}\r\nPlugInPath2 = D:\\b\r\nPlugInPath3 = E:\\c",
-                    "Count = 3|PlugInPath0 = {0}|PlugInPath1 = C:\\a|PlugInPath2 = D:\\b")]
+        [InlineData("Count = 3\r\nPlugInPath0 = C:\\\\a\r\nPlugInPath1 = {0}\r\nPlugInPath2 = \\\\srv\\b\r\nPlugInPath3 = E:\\c",
+                    "Count = 3|PlugInPath0 = {0}|PlugInPath1 = C:\\a|PlugInPath2 = \\\\srv\\b")]
         [InlineData("Count = 0\r\nPlugInPath0 = C:\\a",
                     "Count = 1|PlugInPath0 = {0}")]
         public void MotionbuilderSectionRewritten(String entries, String expected)
