@@ -90,7 +90,6 @@ namespace Installer.Model
         /// </summary>
         private void DoInstallSingle(String maxpath, String version, bool is64)
         {
-            ConfigCoreView coreview = this.Config.GameConfig.ConfigCoreView;
             // MaxVariant is used as an index into MaxVariants to pick the toolset name.
             int variantIdx = (int)this.Config.GameConfig.MaxVariant;
             String toolset = this.Config.GameConfig.MaxVariants[variantIdx];
