@@ -160,5 +160,5 @@ namespace Installer.Model
             }
         }
         #endregion // Private Functions
-    } // AutodeskMotionBuilder
+    } // AutodeskMotionbuilder
 } // Installer.Model

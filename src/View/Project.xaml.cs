@@ -53,7 +53,7 @@ namespace Installer.View
             {
                 // Column bindings are reapplied on every branch change. Columns[0] and [1] depend
                 // on the column order in the XAML.
-                gridTargets.ItemsSource = ((Installer.Model.BranchConfig)comboBranch.SelectedItem).Targets;;
+                gridTargets.ItemsSource = ((Installer.Model.BranchConfig)comboBranch.SelectedItem).Targets;
                 gridTargets.DataContext = ((Installer.Model.BranchConfig)comboBranch.SelectedItem).Targets;
                 Binding bindName = new Binding("Name");
                 ((DataGridTextColumn)gridTargets.Columns[0]).Binding = bindName;
